@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Serializable, so min and max show as inspector fields.
+/// </summary>
+[System.Serializable] public class Boundary {
+	public Vector2 min = Vector2.zero;
+	public Vector2 max = Vector2.zero;
+}
