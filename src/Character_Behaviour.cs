@@ -45,9 +45,13 @@ public class Character_Behaviour : MonoBehaviour {
                 while (reader.Read()) {
                     relationships.Push(reader.GetValue(0));
                 }
+                // With no rows the pair shares no opinion, so nothing changes, as below.
+                if (relationships.length == 0) {
+                    db.CloseDB();
+                    return false;
+                }
                 // Picks one relationship row at random when a pair has several, one per shared
-                // opinion; with no rows the range is empty and the index lookup has nothing to
-                // return.
+                // opinion.
                 relationship_ID = Convert.ToInt32(relationships[UnityEngine.Random.Range(0, relationships.length)]);
                 IDataReader reader2 = db.BasicQuery("SELECT topic, likes, dislikes FROM opinions WHERE opinion_ID = (SELECT opinion_ID FROM relationships WHERE relationship_ID = " + relationship_ID + ")", true);
                 String topic = null;
@@ -119,15 +123,21 @@ public class Character_Behaviour : MonoBehaviour {
                 // Each entry is used as a GameObject tag, so list entries must match tags exactly,
                 // including any spaces left by the split.
                 GameObject ally = GameObject.FindWithTag((string)allies[i]);
+                if (ally == null) {
+                    continue;
+                }
                 directionToTarget = (ally.transform.position - transform.position).normalized;
-                transform.Translate(directionToTarget * Time.deltaTime);
+                transform.Translate(directionToTarget * Time.deltaTime, Space.World);
             }
         }
         if (enemies.length > 1) {
             for (int i = 1; i < enemies.length; i++) {
                 GameObject enemy_char = GameObject.FindWithTag((string)enemies[i]);
+                if (enemy_char == null) {
+                    continue;
+                }
                 directionToTarget = (enemy_char.transform.position - transform.position).normalized;
-                transform.Translate(directionToTarget * Time.deltaTime);
+                transform.Translate(directionToTarget * Time.deltaTime, Space.World);
             }
         }
         return false;

@@ -111,8 +111,9 @@ using UnityEngine;
 		// Only the first collider on the forward ray counts, so a nearer object blocks the hit.
 		if (Physics.Raycast(transform.position, transform.TransformDirection(Vector3.forward), out hit)) {
 			float distance = hit.distance;
-			if (distance < aa_range) {
-                // Damage goes to the parent of the hit collider.
+			if (distance < aa_range && hit.transform.parent != null) {
+                // Damage goes to the parent of the hit collider; one with no parent, such as a
+                // wall, takes none.
                 var enemy = hit.transform.parent.gameObject;
                 enemy.SendMessage("ApplyDamage", aa_damage, SendMessageOptions.DontRequireReceiver);
 			}

@@ -27,7 +27,7 @@ using UnityEngine;
 						// without moving.
 						if (distance <= chase_range && distance >= 1f) {
 							Vector3 dir = (target.transform.position - transform.position).normalized;
-							transform.Translate(dir * Time.deltaTime * movespeed);
+							transform.Translate(dir * Time.deltaTime * movespeed, Space.World);
 						}
 					}
 					else {

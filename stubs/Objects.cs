@@ -9,6 +9,11 @@ namespace UnityEngine {
 		DontRequireReceiver
 	}
 
+	public enum Space {
+		World,
+		Self
+	}
+
 	public class Object {
 		public string name;
 		internal bool destroyed;
@@ -143,6 +148,10 @@ namespace UnityEngine {
 
 		public virtual void Translate (Vector3 translation) {
 			position = position + TransformDirection(translation);
+		}
+
+		public virtual void Translate (Vector3 translation, Space relativeTo) {
+			position = position + (relativeTo == Space.World ? translation : TransformDirection(translation));
 		}
 
 		public virtual void LookAt (Transform target) {

@@ -61,6 +61,11 @@ public class NpcTests {
 		frames_until_a_row_of(2);
 		Assert.Equal(-1L, query("SELECT ticks FROM relationships WHERE character_ID = 2 AND ticks != 0"));
 		Assert.Equal("positive", query("SELECT latest_impact FROM relationships WHERE character_ID = 2 AND ticks != 0"));
+		// An acquaintance with no rows toward character 2 changes nothing, and the frames go on.
+		query("DELETE FROM relationships WHERE character_ID = 2");
+		for (int i = 0; i < 20; i++) {
+			scene.frame("");
+		}
 	}
 
 	[Fact]
@@ -124,6 +129,13 @@ public class NpcTests {
 		scene.npcs[1].Calculate_Favour(2, 1);
 		scene.npcs[1].Update();
 		Assert.Equal(start.x + 0.1f, scene.npcs[1].transform.position.x, 4);
+		// A turned NPC still moves toward its enemy, and stands once the enemy is gone.
+		scene.npcs[1].transform.rotation = Quaternion.AngleAxis(90, Vector3.up);
+		scene.npcs[1].Update();
+		Assert.Equal(start.x + 0.2f, scene.npcs[1].transform.position.x, 4);
+		UnityEngine.Object.Destroy(scene.npcs[2].gameObject);
+		scene.npcs[1].Update();
+		Assert.Equal(start.x + 0.2f, scene.npcs[1].transform.position.x, 4);
 	}
 
 	[Fact]

@@ -104,6 +104,8 @@ public class PlayerTests {
 		Control player = scene.add_player(Vector3.zero);
 		EnemyLogic chaser = scene.add_enemy("Chaser", new Vector3(0, 0, 8));
 		EnemyLogic watcher = scene.add_enemy("Watcher", new Vector3(15, 0, 0));
+		// A turned enemy still moves straight at the player.
+		chaser.transform.rotation = Quaternion.AngleAxis(90, Vector3.up);
 		scene.frame("");
 		Assert.Equal(7.5f, chaser.transform.position.z, 4);
 		Assert.Equal(new Vector3(15, 0, 0), watcher.transform.position);
