@@ -146,11 +146,7 @@ namespace UnityEngine {
 			return rotation * direction;
 		}
 
-		public virtual void Translate (Vector3 translation) {
-			position = position + TransformDirection(translation);
-		}
-
-		public virtual void Translate (Vector3 translation, Space relativeTo) {
+		public virtual void Translate (Vector3 translation, Space relativeTo = Space.Self) {
 			position = position + (relativeTo == Space.World ? translation : TransformDirection(translation));
 		}
 
