@@ -26,7 +26,6 @@ using UnityEngine;
 	public float r_aoe_ticks;
 	
 	public virtual void Update () {
-		bool movement_var = true;
 		// Movement is blocked while the attack animation plays, so the player stands still during
 		// an attack.
 		if (@object.animation["Attack"].enabled == false) {
@@ -57,8 +56,7 @@ using UnityEngine;
 				}
 				moving = true;
 			}
-			// movement_var is always true, so this moves only when a direction key is held.
-			if (moving == movement_var) {
+			if (moving) {
 				// Translate is local, so the player moves along its snapped facing at movespeed
 				// units per second.
 				transform.Translate(Vector3.forward * Time.deltaTime * movespeed);
@@ -110,8 +108,7 @@ using UnityEngine;
 		RaycastHit hit = new RaycastHit();
 		// Only the first collider on the forward ray counts, so a nearer object blocks the hit.
 		if (Physics.Raycast(transform.position, transform.TransformDirection(Vector3.forward), out hit)) {
-			float distance = hit.distance;
-			if (distance < aa_range && hit.transform.parent != null) {
+			if (hit.distance < aa_range && hit.transform.parent != null) {
                 // Damage goes to the parent of the hit collider; one with no parent, such as a
                 // wall, takes none.
                 var enemy = hit.transform.parent.gameObject;
