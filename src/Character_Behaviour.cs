@@ -69,21 +69,21 @@ public class Character_Behaviour : MonoBehaviour {
                 String safe_topic = topic == null ? null : topic.Replace("'", "''");
                 IDataReader reader3 = db.BasicQuery("SELECT likes, dislikes FROM opinions WHERE topic = '" + safe_topic + "' AND character_ID = " + aquaintance_ID, true);
                 String secondary_likes = null;
-                String secondary_disikes = null;
+                String secondary_dislikes = null;
                 while (reader3.Read()) {
                     // Get topic and opinion value from database
                     secondary_likes = (String)reader3.GetValue(0);
-                    secondary_disikes = (String)reader3.GetValue(1);
+                    secondary_dislikes = (String)reader3.GetValue(1);
 
                 }
                 db.CloseDB();
                 String impact = null;
                 // Equal likes or equal dislikes count as agreement; this is checked before the
                 // crossed comparison, so a pair matching both ways counts as positive.
-                if ((likes == secondary_likes) || (dislikes == secondary_disikes)) { // If both like, rel improves
+                if ((likes == secondary_likes) || (dislikes == secondary_dislikes)) { // If both like, rel improves
                     impact = "positive";
                 }
-                else if ((likes == secondary_disikes) || (dislikes == secondary_likes)) {
+                else if ((likes == secondary_dislikes) || (dislikes == secondary_likes)) {
                     impact = "negative";
                 }
                 else { // otherwise no change
