@@ -55,7 +55,7 @@ public class NpcTests {
 	}
 
 	[Fact]
-	public void J9_an_agreement_on_the_topic_improves_one_relationship_row () {
+	public void an_agreement_on_the_topic_improves_one_relationship_row () {
 		// Character 2 has one opinion, on food; every other food opinion now agrees with it.
 		set_food("fish", "meat", 2);
 		frames_until_a_row_of(2);
@@ -69,7 +69,7 @@ public class NpcTests {
 	}
 
 	[Fact]
-	public void J9_crossed_opinions_worsen_the_row_and_unmatched_ones_change_nothing () {
+	public void crossed_opinions_worsen_the_row_and_unmatched_ones_change_nothing () {
 		set_food("bread", "cheese", 2);
 		for (int i = 0; i < 30; i++) {
 			scene.frame("");
@@ -81,7 +81,7 @@ public class NpcTests {
 	}
 
 	[Fact]
-	public void J10_Relationship_Update_ramps_aggravation_and_refuses_other_impacts () {
+	public void Relationship_Update_ramps_aggravation_and_refuses_other_impacts () {
 		long row = (long)query("SELECT relationship_ID FROM relationships WHERE character_ID = 2 AND aquaintance_ID = 1");
 		query("UPDATE relationships SET ticks = @p0 WHERE relationship_ID = @p1", 2, row);
 		scene.npcs[1].Relationship_Update((int)row, "negative");
@@ -93,7 +93,7 @@ public class NpcTests {
 	}
 
 	[Fact]
-	public void J11_Calculate_Favour_sorts_the_acquaintance_by_average_aggravation () {
+	public void Calculate_Favour_sorts_the_acquaintance_by_average_aggravation () {
 		Character_Behaviour npc = scene.npcs[1];
 		// Past the opinion's tolerance 3: 3 / 3 = 1, at or above 0 + 0.5.
 		set_aggravation(2, 1, 3);
@@ -115,7 +115,7 @@ public class NpcTests {
 	}
 
 	[Fact]
-	public void J12_an_Update_moves_the_NPC_toward_its_ally_and_its_enemy () {
+	public void an_Update_moves_the_NPC_toward_its_ally_and_its_enemy () {
 		set_aggravation(2, 1, -0.5);
 		set_aggravation(2, 3, 3);
 		scene.npcs[1].Calculate_Favour(2, 1);
@@ -139,7 +139,7 @@ public class NpcTests {
 	}
 
 	[Fact]
-	public void J13_dbAccess_runs_statements_and_reads_back_on_the_database_that_InteractionDB_sql_makes () {
+	public void dbAccess_runs_statements_and_reads_back_on_the_database_that_InteractionDB_sql_makes () {
 		dbAccess db = new dbAccess();
 		db.OpenDB("InteractionDB.sqdb");
 		Assert.Null(db.BasicQuery("UPDATE characters SET leeway = leeway * 2", false));

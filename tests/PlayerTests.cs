@@ -14,7 +14,7 @@ public class PlayerTests {
 	}
 
 	[Fact]
-	public void J1_keys_snap_the_facing_and_move_the_player_but_not_while_Attack_plays () {
+	public void keys_snap_the_facing_and_move_the_player_but_not_while_Attack_plays () {
 		Control player = scene.add_player(Vector3.zero);
 		scene.frame("d");
 		Assert.Equal(90, player.transform.rotation.eulerAngles.y);
@@ -31,7 +31,7 @@ public class PlayerTests {
 	}
 
 	[Fact]
-	public void J2_Fire1_hurts_only_the_first_collider_ahead () {
+	public void Fire1_hurts_only_the_first_collider_ahead () {
 		scene.add_player(Vector3.zero);
 		EnemyLogic near = scene.add_enemy("Near", new Vector3(0, 0, 3));
 		EnemyLogic behind = scene.add_enemy("Behind", new Vector3(0, 0, 5));
@@ -41,7 +41,7 @@ public class PlayerTests {
 	}
 
 	[Fact]
-	public void J3_E_hits_enemies_in_range_three_times_and_cannot_be_recast () {
+	public void E_hits_enemies_in_range_three_times_and_cannot_be_recast () {
 		Control player = scene.add_player(Vector3.zero);
 		EnemyLogic near = scene.add_enemy("Near", new Vector3(0, 0, 2));
 		EnemyLogic away = scene.add_enemy("Away", new Vector3(12, 0, 0));
@@ -64,7 +64,7 @@ public class PlayerTests {
 	}
 
 	[Fact]
-	public void J4_Q_places_a_marker_that_hurts_for_its_duration_then_goes () {
+	public void Q_places_a_marker_that_hurts_for_its_duration_then_goes () {
 		scene.add_ground();
 		Control player = scene.add_player(Vector3.zero);
 		scene.add_camera(player.transform);
@@ -85,7 +85,7 @@ public class PlayerTests {
 	}
 
 	[Fact]
-	public void J5_J7_damage_down_to_0_destroys_the_enemy_and_the_player () {
+	public void damage_down_to_0_destroys_the_enemy_and_the_player () {
 		Control player = scene.add_player(Vector3.zero);
 		player.health = 20;
 		EnemyLogic ahead = scene.add_enemy("Ahead", new Vector3(0, 0, 2));
@@ -100,7 +100,7 @@ public class PlayerTests {
 	}
 
 	[Fact]
-	public void J6_enemies_chase_within_chase_range_turn_within_search_range_and_attack_at_aa_speed () {
+	public void enemies_chase_within_chase_range_turn_within_search_range_and_attack_at_aa_speed () {
 		Control player = scene.add_player(Vector3.zero);
 		EnemyLogic chaser = scene.add_enemy("Chaser", new Vector3(0, 0, 8));
 		EnemyLogic watcher = scene.add_enemy("Watcher", new Vector3(15, 0, 0));
@@ -125,7 +125,7 @@ public class PlayerTests {
 	}
 
 	[Fact]
-	public void J8_the_camera_rig_follows_the_position_and_turns_only_with_faceForward () {
+	public void the_camera_rig_follows_the_position_and_turns_only_with_faceForward () {
 		Control player = scene.add_player(Vector3.zero);
 		FollowTransform rig = scene.add_camera(player.transform);
 		scene.call("Start");
