@@ -169,7 +169,7 @@ namespace UnityEngine {
 		}
 
 		static float Clamp (float v, float middle, float size) {
-			return System.Math.Min(System.Math.Max(v, middle - size / 2), middle + size / 2);
+			return System.Math.Clamp(v, middle - size / 2, middle + size / 2);
 		}
 
 		// The distance along the ray to where it enters the box; false when it misses, or when it
